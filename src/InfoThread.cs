@@ -1,0 +1,59 @@
+using System;
+using System.Text;
+using UnityEngine;
+using System.Net.Sockets;
+public class InfoThread
+{
+    public GameData gameData;
+    public ClientRender clientRender;
+    private bool shouldStop;
+    string tWinner=string.Empty;
+    
+    public InfoThread()
+    {
+    }
+
+    public void processInfoMessage()
+    {
+		// One Receive per call reads at most 10025 bytes, so a larger update arrives split across
+		// calls and each piece is parsed on its own.
+		byte[] info_bytes=new byte[10025];         // Almacena la informacion a leer en bytes
+		StringBuilder info_message = new StringBuilder();
+		int lediao=0;
+		lediao = clientRender.ClientSocket.Receive(info_bytes);
+		info_message.AppendFormat("{0}",Encoding.ASCII.GetString(info_bytes, 0, lediao));
+		// Requires at least two space-separated tokens; when the second is "FINISH", the eighth
+		// token is taken as the winning team.
+		if(info_message.ToString().Split(' ')[1]=="FINISH")
+			
+		{
+			tWinner=info_message.ToString().Split(' ')[7];
+			Debug.Log("FROM THREAD: going to close de connection.");
+			clientRender.TeamWinner=tWinner;
+			clientRender.closeConnection();
+		}
+
+		String[] info_content;
+		// Splitting on spaces, parentheses and commas with empty entries removed turns nested
+		// tuples into the flat field list that updateInfo indexes.
+		info_content=info_message.ToString().Split(new Char [] {' ', '(', ')', ','},StringSplitOptions.RemoveEmptyEntries);
+		gameData.updateInfo(info_content);
+    }
+
+    public void run()
+    {
+        // shouldStop is read without synchronization, and Receive blocks, so the loop only sees a
+        // stop request after the next message arrives.
+        while (!shouldStop)
+        {
+            processInfoMessage();
+        }
+        Debug.Log("Fin Hilo");
+        
+    }
+
+    public void RequestStop()
+    {
+        shouldStop = true;
+    }
+}
