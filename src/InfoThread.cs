@@ -27,10 +27,11 @@ public class InfoThread
 		if(info_message.ToString().Split(' ')[1]=="FINISH")
 			
 		{
-			tWinner=info_message.ToString().Split(' ')[7];
+			tWinner=info_message.ToString().Split(' ')[7].Trim();
 			Debug.Log("FROM THREAD: going to close de connection.");
 			clientRender.TeamWinner=tWinner;
 			clientRender.closeConnection();
+			return;
 		}
 
 		String[] info_content;
