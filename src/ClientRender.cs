@@ -32,7 +32,7 @@ public class ClientRender : MonoBehaviour {
 		gameData = new GameData(this);
 		ClientSocket = new Socket(SocketType.Stream, ProtocolType.Tcp);
 		ClientSocket.Connect(ServerAddress, ServerPort);
-		Debug.Log(Receive());
+		Debug.Log(Receive().Trim());
 		ClientSocket.Send(Encoding.ASCII.GetBytes("READY\n"));
 		// The manager answers with the acceptance line, then the map's name.
 		string handshake = string.Empty;

@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using UnityEngine;
+using Xunit;
+
+// The jobs through the example's scene and the manager stand-in replaying example/game.txt.
+public class JobTests
+{
+	Task<string> manager;
+
+	ClientRender StartGame()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		manager = Task.Run(() => Manager.Serve(listener, File.ReadAllLines("game.txt")));
+		return Scene.Build(((IPEndPoint)listener.LocalEndpoint).Port);
+	}
+
+	static void FrameUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 500 && !done(); i++)
+		{
+			Engine.Frame();
+			Thread.Sleep(20);
+		}
+	}
+
+	[Fact]
+	public void FollowsAGameToItsEnd()
+	{
+		ClientRender clientRender = StartGame();
+		GameObject flag = null;
+		FrameUntil(() => (flag = GameObject.Find("Flag(Clone)")) != null && flag.transform.position.x != 30);
+		Assert.Equal(clientRender.SoldierAgents["Allied1"].transform.position, flag.transform.position);
+		FrameUntil(() => clientRender.TeamWinner != null);
+		Engine.Frame();
+		Assert.True(manager.Wait(5000));
+		Assert.Equal("QUIT", manager.Result);
+		Assert.Equal("AXIS", clientRender.TeamWinner);
+
+		Assert.Equal(new[] { "Allied1", "Axis2" }, clientRender.SoldierAgents.Keys);
+		GameObject medic = Assert.Single(clientRender.MedicAgents).Value;
+		Assert.Equal(new Vector3(10, 0, 6), medic.transform.position);
+		Assert.Equal(0.383f, medic.transform.rotation.y, 3);
+		Assert.Equal(new Vector3(29, 0, 29), clientRender.FieldOpsAgents["Axis1"].transform.position);
+
+		Assert.Null(GameObject.Find("MedicPack(Clone)"));
+		Assert.Equal(new Vector3(20, 0, 5), GameObject.Find("AmmoPack(Clone)").transform.position);
+
+		Assert.False(clientRender.SoldierAgents["Allied1"].activeSelf);
+		GameObject tombstone = Assert.Single(Engine.ActiveObjects(), g => g.name == "Tombstone(Clone)");
+		Assert.Equal(new Vector3(26, 0, 26), tombstone.transform.position);
+		Assert.Equal(new Vector3(30, 0, 30), flag.transform.position);
+	}
+}
