@@ -56,4 +56,41 @@ public class JobTests
 		Assert.Equal(new Vector3(26, 0, 26), tombstone.transform.position);
 		Assert.Equal(new Vector3(30, 0, 30), flag.transform.position);
 	}
+
+	[Fact]
+	public void MLooksThroughTheClickedAgentsCamera()
+	{
+		ClientRender clientRender = StartGame();
+		Camera overview = clientRender.ActiveCamera;
+		FrameUntil(() => clientRender.MedicAgents.Count > 0);
+		Engine.Frame();
+		Assert.False(GameObject.Find("SoldierCamera").GetComponent<Camera>().enabled);
+		Engine.Press("m");
+		Engine.Frame();
+		Assert.Same(overview, clientRender.ActiveCamera);
+		Assert.True(overview.enabled);
+
+		Engine.Click(clientRender.MedicAgents["Allied2"]);
+		Engine.Press("m");
+		Engine.Frame();
+		Camera agentCamera = GameObject.Find("MedicCamera").GetComponent<Camera>();
+		Assert.Same(agentCamera, clientRender.ActiveCamera);
+		Assert.Same(agentCamera, Camera.main);
+		Assert.True(agentCamera.GetComponent<AudioListener>().enabled);
+		Assert.False(overview.enabled);
+		Assert.False(overview.GetComponent<AudioListener>().enabled);
+		FrameUntil(() => clientRender.TeamWinner != null);
+	}
+
+	[Fact]
+	public void LabelTurnsAtMost100DegreesAFrameTowardTheCamera()
+	{
+		Engine.Clear();
+		new GameObject("Camera").AddComponent<Camera>().transform.rotation = Quaternion.LookRotation(new Vector3(0, 0, -1));
+		Transform label = new GameObject("Label").AddComponent<FacingCamera>().transform;
+		Engine.Frame();
+		Assert.Equal(100, 2 * Math.Acos(label.rotation.w) * 180 / Math.PI, 3);
+		Engine.Frame();
+		Assert.Equal(Camera.main.transform.rotation, label.rotation);
+	}
 }
