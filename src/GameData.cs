@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Shared between the socket thread, which writes through updateInfo, and the render thread;
@@ -236,33 +237,33 @@ public class GameData
 
                     // Server coordinates are divided by 8 to match the scene scale, e.g. 80
                     // becomes 10.
-                    newAg.Position.x = Convert.ToSingle(message[i + 6]) / 8; //Divided di 8 per scalare
-                    newAg.Position.y = Convert.ToSingle(message[i + 7]) / 8;
-                    newAg.Position.z = Convert.ToSingle(message[i + 8]) / 8;
+                    newAg.Position.x = Convert.ToSingle(message[i + 6], CultureInfo.InvariantCulture) / 8; //Divided di 8 per scalare
+                    newAg.Position.y = Convert.ToSingle(message[i + 7], CultureInfo.InvariantCulture) / 8;
+                    newAg.Position.z = Convert.ToSingle(message[i + 8], CultureInfo.InvariantCulture) / 8;
 
                     // A "NaN" velocity component is stored as 0 rather than parsed.
                     if (message[i + 9] == "NaN") {
                         newAg.Velocity.x = 0;
                     
                     } else {
-                        newAg.Velocity.x = Convert.ToSingle(message[i + 9]) / 8;
+                        newAg.Velocity.x = Convert.ToSingle(message[i + 9], CultureInfo.InvariantCulture) / 8;
 
                     }
                     if (message[i + 10]  == "NaN") {
                         newAg.Velocity.y = 0;
                     
                     } else {
-                        newAg.Velocity.y = Convert.ToSingle(message[i + 10]) / 8;
+                        newAg.Velocity.y = Convert.ToSingle(message[i + 10], CultureInfo.InvariantCulture) / 8;
                     }
                     if (message[i + 11]  == "NaN") {
                         newAg.Velocity.z = 0;
                         
                     } else {
-                        newAg.Velocity.z = Convert.ToSingle(message[i + 11]) / 8;
+                        newAg.Velocity.z = Convert.ToSingle(message[i + 11], CultureInfo.InvariantCulture) / 8;
                     }
-                    newAg.Heading.x = Convert.ToSingle(message[i + 12]) / 8;
-                    newAg.Heading.y = Convert.ToSingle(message[i + 13]) / 8;
-                    newAg.Heading.z = Convert.ToSingle(message[i + 14]) / 8;
+                    newAg.Heading.x = Convert.ToSingle(message[i + 12], CultureInfo.InvariantCulture) / 8;
+                    newAg.Heading.y = Convert.ToSingle(message[i + 13], CultureInfo.InvariantCulture) / 8;
+                    newAg.Heading.z = Convert.ToSingle(message[i + 14], CultureInfo.InvariantCulture) / 8;
 
                     Agents.Add(newAg.Name, newAg);
                 }
@@ -279,29 +280,29 @@ public class GameData
                     Agents[name].Ammo = Convert.ToInt32(message[i + 4]);
                     Agents[name].IsObjectiveCarried = message[i + 5] == "1" ? true : false;
 
-                    Agents[name].Position.x = Convert.ToSingle(message[i + 6]) / 8; //Divided di 8 per scalare
-                    Agents[name].Position.y = Convert.ToSingle(message[i + 7]) / 8;
-                    Agents[name].Position.z = Convert.ToSingle(message[i + 8]) / 8;
+                    Agents[name].Position.x = Convert.ToSingle(message[i + 6], CultureInfo.InvariantCulture) / 8; //Divided di 8 per scalare
+                    Agents[name].Position.y = Convert.ToSingle(message[i + 7], CultureInfo.InvariantCulture) / 8;
+                    Agents[name].Position.z = Convert.ToSingle(message[i + 8], CultureInfo.InvariantCulture) / 8;
 
                     if (message[i + 9]  == "NaN") {
                         Agents[name].Velocity.x = 0;
                     } else {
-                        Agents[name].Velocity.x = Convert.ToSingle(message[i + 9]) / 8;
+                        Agents[name].Velocity.x = Convert.ToSingle(message[i + 9], CultureInfo.InvariantCulture) / 8;
                     }
                     if (message[i + 10]  == "NaN") {
                         Agents[name].Velocity.y = 0;
                     } else {
-                        Agents[name].Velocity.y = Convert.ToSingle(message[i + 10]) / 8;
+                        Agents[name].Velocity.y = Convert.ToSingle(message[i + 10], CultureInfo.InvariantCulture) / 8;
                     }
                     if (message[i + 11]  == "NaN") {
                         Agents[name].Velocity.z = 0;
                     } else {
-                        Agents[name].Velocity.z = Convert.ToSingle(message[i + 11]) / 8;
+                        Agents[name].Velocity.z = Convert.ToSingle(message[i + 11], CultureInfo.InvariantCulture) / 8;
                     }
 
-                    Agents[name].Heading.x = Convert.ToSingle(message[i + 12]) / 8;
-                    Agents[name].Heading.y = Convert.ToSingle(message[i + 13]) / 8;
-                    Agents[name].Heading.z = Convert.ToSingle(message[i + 14]) / 8;
+                    Agents[name].Heading.x = Convert.ToSingle(message[i + 12], CultureInfo.InvariantCulture) / 8;
+                    Agents[name].Heading.y = Convert.ToSingle(message[i + 13], CultureInfo.InvariantCulture) / 8;
+                    Agents[name].Heading.z = Convert.ToSingle(message[i + 14], CultureInfo.InvariantCulture) / 8;
                 } // else
             }
 
@@ -315,9 +316,9 @@ public class GameData
 
                 dynObject.Id = Convert.ToInt32(message[i]);
                 dynObject.Type = Convert.ToInt32(message[i + 1]);
-                dynObject.Position.x = Convert.ToSingle(message[i + 2]) / 8;
-                dynObject.Position.y = Convert.ToSingle(message[i + 3]) / 8;
-                dynObject.Position.z = Convert.ToSingle(message[i + 4]) / 8;
+                dynObject.Position.x = Convert.ToSingle(message[i + 2], CultureInfo.InvariantCulture) / 8;
+                dynObject.Position.y = Convert.ToSingle(message[i + 3], CultureInfo.InvariantCulture) / 8;
+                dynObject.Position.z = Convert.ToSingle(message[i + 4], CultureInfo.InvariantCulture) / 8;
 
                 // Check if it is a new object
                 if (!StillInGame.ContainsKey(dynObject.Id))

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -15,8 +16,10 @@ public class GameDataTests
 	[Fact]
 	public void UpdateInfoReadsTwoAglMessages()
 	{
+		// The manager's decimal point is read as one where the user's locale writes a comma.
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		GameData gameData = new GameData(null);
-		gameData.updateInfo(Tokens("AGL 1 A1 1 100 90 40 0 (80, 0, 16) (NaN, 8, NaN) (8, 0, 0) 2 1 1003 (240, 0, 240) 2 1001 (80, 0, 80) \n"));
+		gameData.updateInfo(Tokens("AGL 1 A1 1 100 90 40 0 (80.0, 0, 16) (NaN, 8, NaN) (8, 0, 0) 2 1 1003 (240, 0, 240) 2 1001 (80, 0, 80) \n"));
 		Agent agent = gameData.Agents["A1"];
 		Assert.Equal(new Vector3(10, 0, 2), agent.Position);
 		Assert.Equal(new Vector3(0, 1, 0), agent.Velocity);
@@ -32,5 +35,6 @@ public class GameDataTests
 		Assert.True(gameData.StillInGame[1]);
 		Assert.False(gameData.StillInGame[2]);
 		Assert.True(gameData.InfoUpdated);
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 	}
 }
