@@ -34,15 +34,18 @@ public class ClientRender : MonoBehaviour {
 		ClientSocket.Connect(ServerAddress, ServerPort);
 		Debug.Log(Receive().Trim());
 		ClientSocket.Send(Encoding.ASCII.GetBytes("READY\n"));
-		// The manager answers with the acceptance line, then the map's name.
+		// The manager answers with the acceptance line, then the map's name; updates may follow in
+		// the same read, and go on to the InfoThread.
 		string handshake = string.Empty;
-		while (!handshake.Contains("MAP NAME:"))
+		while (!handshake.Contains("MAP NAME:") || !handshake.EndsWith("\n"))
 		{
 			handshake += Receive();
 		}
-		gameData.MapName = handshake.Substring(handshake.IndexOf("MAP NAME:") + 9).Trim();
+		string rest = handshake.Substring(handshake.IndexOf("MAP NAME:") + 9);
+		gameData.MapName = rest.Substring(0, rest.IndexOf('\n')).Trim();
 		Debug.Log("Map: " + gameData.MapName);
 		infoThread = new InfoThread();
+		infoThread.pending = rest.Substring(rest.IndexOf('\n') + 1);
 		infoThread.gameData = gameData;
 		infoThread.clientRender = this;
 		new Thread(infoThread.run).Start();

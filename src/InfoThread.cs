@@ -6,6 +6,8 @@ public class InfoThread
 {
     public GameData gameData;
     public ClientRender clientRender;
+    // Read from the socket and not yet parsed; ClientRender hands on what its handshake read.
+    public string pending=string.Empty;
     private bool shouldStop;
     string tWinner=string.Empty;
     
@@ -15,13 +17,24 @@ public class InfoThread
 
     public void processInfoMessage()
     {
-		// One Receive per call reads at most 10025 bytes, so a larger update arrives split across
-		// calls and each piece is parsed on its own.
+		// One Receive reads at most 10025 bytes and may end inside a message or hold several, so
+		// what is read waits in pending until a whole line, one message, is there.
 		byte[] info_bytes=new byte[10025];         // Almacena la informacion a leer en bytes
 		StringBuilder info_message = new StringBuilder();
 		int lediao=0;
-		lediao = clientRender.ClientSocket.Receive(info_bytes);
-		info_message.AppendFormat("{0}",Encoding.ASCII.GetString(info_bytes, 0, lediao));
+		while(!pending.Contains("\n"))
+		{
+			lediao = clientRender.ClientSocket.Receive(info_bytes);
+			if(lediao==0)
+			{
+				// The manager closed the connection: no message will come.
+				RequestStop();
+				return;
+			}
+			pending+=Encoding.ASCII.GetString(info_bytes, 0, lediao);
+		}
+		info_message.AppendFormat("{0}",pending.Substring(0, pending.IndexOf('\n')+1));
+		pending=pending.Substring(pending.IndexOf('\n')+1);
 		// Requires at least two space-separated tokens; when the second is "FINISH", the eighth
 		// token is taken as the winning team.
 		if(info_message.ToString().Split(' ')[1]=="FINISH")

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -55,6 +56,38 @@ public class JobTests
 		GameObject tombstone = Assert.Single(Engine.ActiveObjects(), g => g.name == "Tombstone(Clone)");
 		Assert.Equal(new Vector3(26, 0, 26), tombstone.transform.position);
 		Assert.Equal(new Vector3(30, 0, 30), flag.transform.position);
+	}
+
+	// Lines as TCP may deliver them: updates in the read that ends the handshake, one split over
+	// two reads, two in one read; then the manager closes without FINISH.
+	[Fact]
+	public void FollowsUpdatesSplitOrMergedUntilTheManagerCloses()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		Task.Run(() =>
+		{
+			using (Socket viewer = listener.AcceptSocket())
+			{
+				viewer.Send(Encoding.ASCII.GetBytes("Render Engine Server v. 0.1.0\n"));
+				viewer.Receive(new byte[16]);
+				viewer.Send(Encoding.ASCII.GetBytes("COM Server: Connection Accepted \nMAP NAME: map_01  \nAGL 1 A2 2 100 100 50 0 (8, 0, 8) (NaN, NaN, NaN) (1, 0, 1) 1 1 1003 (240, 0, 240) \n"));
+				Thread.Sleep(200);
+				viewer.Send(Encoding.ASCII.GetBytes("AGL 1 A1 1 100 100 50 0 (8, "));
+				Thread.Sleep(200);
+				viewer.Send(Encoding.ASCII.GetBytes("0, 8) (NaN, NaN, NaN) (1, 0, 1) 1 1 1003 (240, 0, 240) \nAGL 1 A1 1 100 100 50 0 (16, 0, 8) (NaN, NaN, NaN) (1, 0, 1) 1 1 1003 (240, 0, 240) \n"));
+			}
+		});
+		StringWriter log = new StringWriter();
+		TextWriter stdout = Console.Out;
+		Console.SetOut(log);
+		ClientRender clientRender = Scene.Build(((IPEndPoint)listener.LocalEndpoint).Port);
+		FrameUntil(() => { lock (Console.Out) return log.ToString().Contains("Fin Hilo"); });
+		Console.SetOut(stdout);
+		Engine.Frame();
+		Assert.Contains("Fin Hilo", log.ToString());
+		Assert.Equal(new Vector3(2, 0, 1), clientRender.SoldierAgents["A1"].transform.position);
+		Assert.Equal(new Vector3(1, 0, 1), clientRender.MedicAgents["A2"].transform.position);
 	}
 
 	[Fact]
