@@ -21,17 +21,17 @@ public class InfoThread
 		// what is read waits in pending until a whole line, one message, is there.
 		byte[] info_bytes=new byte[10025];         // Almacena la informacion a leer en bytes
 		StringBuilder info_message = new StringBuilder();
-		int lediao=0;
+		int bytes_read=0;
 		while(!pending.Contains("\n"))
 		{
-			lediao = clientRender.ClientSocket.Receive(info_bytes);
-			if(lediao==0)
+			bytes_read = clientRender.ClientSocket.Receive(info_bytes);
+			if(bytes_read==0)
 			{
 				// The manager closed the connection: no message will come.
 				RequestStop();
 				return;
 			}
-			pending+=Encoding.ASCII.GetString(info_bytes, 0, lediao);
+			pending+=Encoding.ASCII.GetString(info_bytes, 0, bytes_read);
 		}
 		info_message.AppendFormat("{0}",pending.Substring(0, pending.IndexOf('\n')+1));
 		pending=pending.Substring(pending.IndexOf('\n')+1);
