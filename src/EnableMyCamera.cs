@@ -10,7 +10,7 @@ public class EnableMyCamera : MonoBehaviour {
 	private string agent_name;
 	public string MyType;
 	private GameObject MyAgent;
-	private System.Collections.Generic.Dictionary<string, GameObject> MyAgents;
+	private Dictionary<string, GameObject> MyAgents;
 	private Camera ACamera;
 
 	// Use this for initialization

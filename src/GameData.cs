@@ -193,8 +193,7 @@ public class GameData
                 // Remove instances if object is not in game
                 if (!StillInGame[entry.Key] && entry.Key != 1)
                 {
-                    int key = entry.Key;
-                    removedObjects.Add(key);
+                    removedObjects.Add(entry.Key);
                 }
             }
             // Do not modify a dictionary while iterating over its keys
@@ -233,7 +232,7 @@ public class GameData
                     newAg.Team = Convert.ToInt32(message[i + 2]);
                     newAg.Health = Convert.ToInt32(message[i + 3]);
                     newAg.Ammo = Convert.ToInt32(message[i + 4]);
-                    newAg.IsObjectiveCarried = message[i + 5] == "1" ? true : false;
+                    newAg.IsObjectiveCarried = message[i + 5] == "1";
 
                     // Server coordinates are divided by 8 to match the scene scale, e.g. 80
                     // becomes 10.
@@ -278,7 +277,7 @@ public class GameData
                     Agents[name].Team = Convert.ToInt32(message[i + 2]);
                     Agents[name].Health = Convert.ToInt32(message[i + 3]);
                     Agents[name].Ammo = Convert.ToInt32(message[i + 4]);
-                    Agents[name].IsObjectiveCarried = message[i + 5] == "1" ? true : false;
+                    Agents[name].IsObjectiveCarried = message[i + 5] == "1";
 
                     Agents[name].Position.x = Convert.ToSingle(message[i + 6], CultureInfo.InvariantCulture) / 8; //Divided di 8 per scalare
                     Agents[name].Position.y = Convert.ToSingle(message[i + 7], CultureInfo.InvariantCulture) / 8;

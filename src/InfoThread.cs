@@ -33,7 +33,7 @@ public class InfoThread
 			}
 			pending+=Encoding.ASCII.GetString(info_bytes, 0, bytes_read);
 		}
-		info_message.AppendFormat("{0}",pending.Substring(0, pending.IndexOf('\n')+1));
+		info_message.Append(pending.Substring(0, pending.IndexOf('\n')+1));
 		pending=pending.Substring(pending.IndexOf('\n')+1);
 		// Requires at least two space-separated tokens; when the second is "FINISH", the eighth
 		// token is taken as the winning team.
