@@ -34,10 +34,10 @@ public class ClientRender : MonoBehaviour {
 		ClientSocket.Connect(ServerAddress, ServerPort);
 		Debug.Log(Receive().Trim());
 		ClientSocket.Send(Encoding.ASCII.GetBytes("READY\n"));
-		// The manager answers with the acceptance line, then the map's name; updates may follow in
-		// the same read, and go on to the InfoThread.
+		// The manager answers with the acceptance line, then the map's name; what follows its line
+		// in the same read goes on to the InfoThread.
 		string handshake = string.Empty;
-		while (!handshake.Contains("MAP NAME:") || !handshake.EndsWith("\n"))
+		while (!handshake.Contains("MAP NAME:") || !handshake.Substring(handshake.IndexOf("MAP NAME:")).Contains("\n"))
 		{
 			handshake += Receive();
 		}
